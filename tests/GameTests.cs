@@ -144,10 +144,12 @@ public class GameTests {
 			Assert.Equal(s.EndsWith(".1") ? -20 : 20, r.Arrow.transform.position.x, 2);
 		}
 		var a = Program.Rows()[0].Arrow.transform;
-		float edge = a.position.x > 0 ? 329 : -329;
-		a.position = new Vector3(edge, a.position.y, 0);
-		Do("wait 0.02");
-		Assert.Equal(-edge / 329 * 320, a.position.x);
+		foreach(var edge in a.position.x > 0 ? new[] { 329, -329 } : new[] { -329, 329 }) {
+			a.position = new Vector3(edge, a.position.y, 0);
+			Do("wait 0.02");
+			Assert.Equal(-edge / 329 * 320, a.position.x);
+			Enemy.speed = -200;
+		}
 
 		var rows = Program.Rows().OrderBy(r => r.transform.position.y).ToArray();
 		rows[0].transform.position = new Vector3(0, -530, 0);

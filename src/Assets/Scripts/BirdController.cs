@@ -19,7 +19,7 @@ public class BirdController : MonoBehaviour {
 		if(other.tag=="Arrow" || other.tag=="EnemyRecyle"){
 			isover = true;
 		}
-		else if(other.GetComponent<Enemy>()!=null && gameObject.rigidbody.velocity.y>0 && other.transform.position.y>top){
+		else if(other.GetComponent<Enemy>()!=null && other.transform.position.y>top){
 			top = other.transform.position.y;
 			_score++;
 		}
