@@ -70,7 +70,7 @@ public static class Program {
 	}
 
 	public static Enemy[] Rows() {
-		return GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Enemy>()).Where(e => e != null).ToArray();
+		return GameObject.Live<Enemy>().ToArray();
 	}
 
 	public static string Status() {
