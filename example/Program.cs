@@ -2,7 +2,6 @@
 // on commands read from standard input: tap, wait S, esc, or the name of a menu button (startmenu, SoundSwitch, ...).
 using System;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 
 public static class Program {
