@@ -280,26 +280,23 @@ public static class Physics {
 	public static Vector3 gravity;
 }
 
-// Keeps the ints in a file outside the source tree ($PLAYERPREFS, else ~/.turkey-prefs), so they survive a restart.
+// Keeps the ints in a file outside the source tree ($PLAYERPREFS, else ~/.turkey-prefs), read at start and written on each change, so they survive a restart.
 public static class PlayerPrefs {
 	static string file = Environment.GetEnvironmentVariable("PLAYERPREFS") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".turkey-prefs");
 
-	static Dictionary<string, int> Read() {
-		return File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1])) : new();
-	}
+	static Dictionary<string, int> ints = File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1])) : new();
 
-	public static bool HasKey(string key) { return Read().ContainsKey(key); }
+	public static bool HasKey(string key) { return ints.ContainsKey(key); }
 
 	public static int GetInt(string key) {
 		int v;
-		Read().TryGetValue(key, out v);
+		ints.TryGetValue(key, out v);
 		return v;
 	}
 
 	public static void SetInt(string key, int value) {
-		var d = Read();
-		d[key] = value;
-		File.WriteAllLines(file, d.Select(p => p.Key + "=" + p.Value));
+		ints[key] = value;
+		File.WriteAllLines(file, ints.Select(p => p.Key + "=" + p.Value));
 	}
 }
 
