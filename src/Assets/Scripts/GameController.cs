@@ -73,7 +73,7 @@ public class GameController : MonoBehaviour {
 					"time",0.5f 
 			)
 		);
-		StartCoroutine(action2());
+		StartCoroutine(StartGame());
 	}
 	
 	void backmenu(){
@@ -87,7 +87,7 @@ public class GameController : MonoBehaviour {
 						"time",0.5f 
 				)
 			);
-			StartCoroutine(action3());
+			StartCoroutine(ShowStartScene());
 		}
 	}
 	
@@ -102,11 +102,11 @@ public class GameController : MonoBehaviour {
 						"time",0.5f 
 				)
 			);
-			StartCoroutine(action4());
+			StartCoroutine(RestartGame());
 		}
 	}
 	
-	IEnumerator action1(){
+	IEnumerator ShowEndScene(){
 		yield return new WaitForSeconds(0.5f);
 		CameraOb.transform.position = new Vector3(0,0,-10);
 		GameScene.SetActive(false);
@@ -125,7 +125,7 @@ public class GameController : MonoBehaviour {
 		Red.gameObject.transform.position = po;
 	}
 	
-	IEnumerator action2(){
+	IEnumerator StartGame(){
 		yield return new WaitForSeconds(0.5f);
 		StartScene.SetActive(false);		
 		BirdController.isover = false;
@@ -144,7 +144,7 @@ public class GameController : MonoBehaviour {
 		);		
 	}
 	
-	IEnumerator action3(){
+	IEnumerator ShowStartScene(){
 		yield return new WaitForSeconds(0.5f);
 		RBG.SetActive(false);
 		EndScene.SetActive(false);
@@ -159,7 +159,7 @@ public class GameController : MonoBehaviour {
 		);
 	}
 	
-	IEnumerator action4(){
+	IEnumerator RestartGame(){
 		yield return new WaitForSeconds(0.5f);
 		RBG.SetActive(false);
 		EndScene.SetActive(false);
@@ -257,7 +257,7 @@ public class GameController : MonoBehaviour {
 			);
 			
 			StartCoroutine(ShakeCamera(0.2f, 14, 0.4f));  
-			StartCoroutine(action1());
+			StartCoroutine(ShowEndScene());
 		}
 		
 		score = PlayerPrefs.GetInt("13842_HighScore");
