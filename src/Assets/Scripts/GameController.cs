@@ -138,7 +138,7 @@ public class GameController : MonoBehaviour {
 					"x",1,
 					"y",1,
 					"time",0.5f,
-					"oncomplete","FortChange",
+					"oncomplete","FontChange",
 					"oncompletetarget",this.gameObject
 			)
 		);		
@@ -173,13 +173,13 @@ public class GameController : MonoBehaviour {
 					"x",1,
 					"y",1,
 					"time",0.5f,
-					"oncomplete","FortChange",
+					"oncomplete","FontChange",
 					"oncompletetarget",this.gameObject
 			)
 		);
 	}
 	
-	void FortChange(){
+	void FontChange(){
 		ScoreText.GetComponent<TextMesh>().characterSize = 100;
 		ScoreText.GetComponent<TextMesh>().fontSize = 50;
 	}
